@@ -40,7 +40,7 @@ namespace MivoTra
                 }
                 foreach (FileInfo file in allFilesInDirectory)
                 {
-                    CompleteFileLOC = FilePath + "\\" + file.Name; 
+                    CompleteFileLOC = Path.Combine(FilePath, file.Name); 
                     if (file.Name.Contains(RFileName))
                     {
                         pbTemp2.Load(CompleteFileLOC);
@@ -145,7 +145,7 @@ namespace MivoTra
             try
             {
                 RMA_Image.Image = (Image)bmCombined; // Sets the picturebox, not needed but here just incase. This never updates lol
-                RMA_Image.Image.Save(SaveLocation+"\\"+RMA_SaveName, ImageFormat.Jpeg); // Saves as jpeg, this is needed for 'jpg'. change to .png for speed, but larger files
+                RMA_Image.Image.Save(Path.Combine(SaveLocation, RMA_SaveName), ImageFormat.Jpeg); // Saves as jpeg, this is needed for 'jpg'. change to .png for speed, but larger files
             }
             catch(Exception e)
             {
