@@ -1,0 +1,84 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using Xunit;
+
+namespace MivoTra.Tests
+{
+    // One class: Class_Code keeps its bitmaps in static fields, so these tests must not run in parallel.
+    public class PackerTests
+    {
+        static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "Brick");
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        static void Grey(string folder, string suffix, int level)
+        {
+            using (var bitmap = new Bitmap(16, 16))
+            {
+                using (var graphics = Graphics.FromImage(bitmap)) graphics.Clear(Color.FromArgb(level, level, level));
+                bitmap.Save(Path.Combine(folder, "Brick" + suffix + ".jpg"), ImageFormat.Jpeg);
+            }
+        }
+
+        static string FolderWithMaps()
+        {
+            string folder = NewFolder();
+            Grey(folder, "_Roughness", 200);
+            Grey(folder, "_Displacement", 100);
+            Grey(folder, "_AO", 50);
+            return folder;
+        }
+
+        static Color RmaPixel(string folder)
+        {
+            using (var rma = new Bitmap(Path.Combine(folder, "Brick_RMA.jpg"))) return rma.GetPixel(8, 8);
+        }
+
+        [Fact]
+        public void LoadFolder_packs_roughness_metallic_and_ao_into_one_rma_jpeg()
+        {
+            string folder = FolderWithMaps();
+            Class_Code.LoadFolder(folder, Directory.GetDirectories(Path.GetDirectoryName(folder)), "_Roughness", "_Displacement", "_AO");
+            Color pixel = RmaPixel(folder);
+            Assert.InRange(pixel.R, 195, 205);
+            Assert.InRange(pixel.G, 95, 105);
+            Assert.InRange(pixel.B, 45, 55);
+        }
+
+        [Fact]
+        public void LoadFolder_without_matching_textures_writes_nothing()
+        {
+            string folder = NewFolder();
+            Grey(folder, "_Normal", 128);
+            Class_Code.LoadFolder(folder, new[] { folder }, "_Roughness", "_Displacement", "_AO");
+            Assert.Empty(Directory.GetFiles(Path.GetDirectoryName(folder), "*RMA*", SearchOption.AllDirectories));
+        }
+
+        [Fact]
+        public void A_channel_switched_off_is_packed_as_zero()
+        {
+            string folder = FolderWithMaps();
+            Class_Code.OpenTextureInFolder(folder, "_Roughness", "_Displacement", "_AO");
+            Class_Code.ProcessTextureFile(true, false, true);
+            Class_Code.SaveFile(folder);
+            Color pixel = RmaPixel(folder);
+            Assert.InRange(pixel.R, 195, 205);
+            Assert.InRange(pixel.G, 0, 5);
+            Assert.InRange(pixel.B, 45, 55);
+        }
+
+        [Fact]
+        public void Timeformat_pads_seconds_and_adds_minutes_from_one_minute()
+        {
+            using (var form = new frmBatch())
+            {
+                Assert.Equal("05 seconds", form.timeformat(5));
+                Assert.Equal("01 minutes and 05 seconds", form.timeformat(65));
+            }
+        }
+    }
+}
