@@ -33,9 +33,16 @@ namespace MivoTra.Tests
             return folder;
         }
 
-        static Color RmaPixel(string folder)
+        // JPEG moves a uniform grey by a few levels at most.
+        static void AssertRmaPixel(string folder, int red, int green, int blue)
         {
-            using (var rma = new Bitmap(Path.Combine(folder, "Brick_RMA.jpg"))) return rma.GetPixel(8, 8);
+            using (var rma = new Bitmap(Path.Combine(folder, "Brick_RMA.jpg")))
+            {
+                Color pixel = rma.GetPixel(8, 8);
+                Assert.InRange(pixel.R, red - 5, red + 5);
+                Assert.InRange(pixel.G, green - 5, green + 5);
+                Assert.InRange(pixel.B, blue - 5, blue + 5);
+            }
         }
 
         [Fact]
@@ -43,10 +50,7 @@ namespace MivoTra.Tests
         {
             string folder = FolderWithMaps();
             Class_Code.LoadFolder(folder, Directory.GetDirectories(Path.GetDirectoryName(folder)), "_Roughness", "_Displacement", "_AO");
-            Color pixel = RmaPixel(folder);
-            Assert.InRange(pixel.R, 195, 205);
-            Assert.InRange(pixel.G, 95, 105);
-            Assert.InRange(pixel.B, 45, 55);
+            AssertRmaPixel(folder, 200, 100, 50);
         }
 
         [Fact]
@@ -65,10 +69,7 @@ namespace MivoTra.Tests
             Class_Code.OpenTextureInFolder(folder, "_Roughness", "_Displacement", "_AO");
             Class_Code.ProcessTextureFile(true, false, true);
             Class_Code.SaveFile(folder);
-            Color pixel = RmaPixel(folder);
-            Assert.InRange(pixel.R, 195, 205);
-            Assert.InRange(pixel.G, 0, 5);
-            Assert.InRange(pixel.B, 45, 55);
+            AssertRmaPixel(folder, 200, 0, 50);
         }
 
         [Fact]
