@@ -25,9 +25,11 @@ namespace MivoTra
         public static void OpenTextureInFolder(string FilePath, string RFileName, string MFileName, string AFileName)
         {
             PictureBox pbTemp2 = new PictureBox();
+            bmRoughness?.Dispose(); bmMetallic?.Dispose(); bmAO?.Dispose(); bmCombined?.Dispose(); // Frees the previous folder's maps, or a batch keeps them all in memory
+            bmRoughness = bmMetallic = bmAO = bmCombined = null; // A map this folder lacks must not be the previous folder's
             DirectoryInfo directoryInfo = new DirectoryInfo(FilePath); //Sets the directory to be read from
             FileInfo[] allFilesInDirectory = directoryInfo.GetFiles("*.jpg"); //Spits out all files in the
-            string[] files = Directory.GetFiles(FilePath, "*", SearchOption.AllDirectories);
+            string[] files = Directory.GetFiles(FilePath, "*.jpg", SearchOption.AllDirectories);
             try
             {
                 foreach (string curFile in files)
@@ -60,12 +62,14 @@ namespace MivoTra
                         bmAO = new Bitmap(pbTemp2.Image);
                         RMA_SaveName = file.Name.Substring(0, (file.Name.Length - (AFileName.Length + 3))) + "RMA.jpg"; //subtracts "AO.jpg" - length from directory to play nicely with batch procceses
                     }
+                    pbTemp2.Image?.Dispose(); // The maps are copies, so the loaded file can go
                 }
             }
             catch(Exception e)
             {
                 MessageBox.Show("Error! - Can't open file! - File path: " + CompleteFileLOC + Environment.NewLine + "Error: " + e);
             }
+            pbTemp2.Dispose();
         }
 
         public static unsafe void ProcessTextureFile(bool IsREnabled, bool IsGEnabled, bool IsBEnabled)
@@ -83,6 +87,8 @@ namespace MivoTra
                 //We need to get the texture's data
                 //We need to lockbits. In GDI+, lock/unlock bits is like saying. ok hands off texture data. You cant touch it
                 //and then release the bits, so we can go back to doing regular changes
+                if (bmMetallic == null) { bmMetallic = new Bitmap(processedBitmap.Width, processedBitmap.Height); } // A missing map packs as 0, like a switched off channel
+                if (bmAO == null) { bmAO = new Bitmap(processedBitmap.Width, processedBitmap.Height); }
                 BitmapData bitmapData = processedBitmap.LockBits(new Rectangle(0, 0, processedBitmap.Width, processedBitmap.Height), ImageLockMode.ReadWrite, processedBitmap.PixelFormat);
                 BitmapData bitmapDataR = bmRoughness.LockBits(new Rectangle(0, 0, bmRoughness.Width, bmRoughness.Height), ImageLockMode.ReadWrite, bmRoughness.PixelFormat);
                 BitmapData bitmapDataG = bmMetallic.LockBits(new Rectangle(0, 0, bmMetallic.Width, bmMetallic.Height), ImageLockMode.ReadWrite, bmMetallic.PixelFormat);
@@ -90,8 +96,8 @@ namespace MivoTra
 
 
                 int bytesPerPixel = System.Drawing.Image.GetPixelFormatSize(processedBitmap.PixelFormat) / 8;
-                int heightInPixels = imgHeight; // so we know exactly how many bits are in the texture.
-                int widthInBytes = imgWidth * bytesPerPixel; // same thing, but the size in pixel instead for iterating
+                int heightInPixels = Math.Min(processedBitmap.Height, Math.Min(bmMetallic.Height, bmAO.Height)); // so we know exactly how many bits are in the texture.
+                int widthInBytes = Math.Min(processedBitmap.Width, Math.Min(bmMetallic.Width, bmAO.Width)) * bytesPerPixel; // same thing, but the size in pixel instead for iterating
 
                 byte* PtrFirstPixel = (byte*)bitmapData.Scan0; // This is a poiner. Pointers are memory locations, this specific location we are looking for is the 'Scan0';
                 //                                                   Locks the bits in the "dirty" block

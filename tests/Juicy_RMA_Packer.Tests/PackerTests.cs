@@ -54,6 +54,27 @@ namespace MivoTra.Tests
         }
 
         [Fact]
+        public void LoadFolder_packs_the_maps_when_the_folder_tree_holds_other_files()
+        {
+            string folder = FolderWithMaps();
+            string source = Directory.CreateDirectory(Path.Combine(folder, "Source")).FullName;
+            File.WriteAllText(Path.Combine(source, "notes.txt"), "not an image");
+            using (var thumbnail = new Bitmap(4, 4)) thumbnail.Save(Path.Combine(source, "thumbnail.jpg"), ImageFormat.Jpeg);
+            Class_Code.LoadFolder(folder, new[] { folder }, "_Roughness", "_Displacement", "_AO");
+            AssertRmaPixel(folder, 200, 100, 50);
+        }
+
+        [Fact]
+        public void LoadFolder_packs_a_missing_metallic_map_as_zero_not_the_previous_folders()
+        {
+            string first = FolderWithMaps(), second = FolderWithMaps();
+            File.Delete(Path.Combine(second, "Brick_Displacement.jpg"));
+            Class_Code.LoadFolder(first, new[] { first }, "_Roughness", "_Displacement", "_AO");
+            Class_Code.LoadFolder(second, new[] { second }, "_Roughness", "_Displacement", "_AO");
+            AssertRmaPixel(second, 200, 0, 50);
+        }
+
+        [Fact]
         public void LoadFolder_without_matching_textures_writes_nothing()
         {
             string folder = NewFolder();
