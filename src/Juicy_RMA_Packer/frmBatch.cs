@@ -80,7 +80,7 @@ namespace MivoTra
         {
             // This is all GUI stuff. Just sets the directory to be used in the batch process. Then the batch process starts grabbing all files from there
             // Only pre-confition is that it needs atleast 1 R,M,O texture to work, all others are omited from the batching process
-            fbdDialogue.ShowDialog();
+            if (fbdDialogue.ShowDialog() != DialogResult.OK) return; // Cancelled: keeps the folder that was set before
             Class_Code.SelectedFilePath = fbdDialogue.SelectedPath;
             txtDirectory.Text = Class_Code.SelectedFilePath;
             string[] folderList = Directory.GetDirectories(Class_Code.SelectedFilePath);
