@@ -150,7 +150,7 @@ namespace MivoTra
         {
             try
             {
-                RMA_Image.Image = (Image)bmCombined; // Sets the picturebox, not needed but here just incase. This never updates lol
+                RMA_Image.Image = bmCombined; // Sets the picturebox, not needed but here just incase. This never updates lol
                 RMA_Image.Image.Save(Path.Combine(SaveLocation, RMA_SaveName), ImageFormat.Jpeg); // Saves as jpeg, this is needed for 'jpg'. change to .png for speed, but larger files
             }
             catch(Exception e)
