@@ -162,7 +162,6 @@ namespace MivoTra
         public static void LoadFolder(string folder, string[] folderList , string RFileName, string MFileName, string AFileName)
         {
             bool isValid = false; // (Tries to) make sure that there are actually tex files in the dir
-            DirectoryInfo directoryInfo = new DirectoryInfo(folder); //Sets the directory to be read from
             string[] files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
             foreach(string curFile in files) // Searches all files and folders
             {
